@@ -41,6 +41,9 @@ namespace AddInInstaller
 			}
 			catch (Exception )
 			{
+				UninstallFile(savedState, s_strKeyCSharp, s_strPathCSharp);
+				UninstallFile(savedState, s_strKeyExtensibility, s_strPathExtensibility);
+				throw;
 			}
 		}
 
@@ -82,6 +85,7 @@ namespace AddInInstaller
 			}
 			catch (Exception )
 			{
+				throw;
 			}
 		}
 

@@ -38,10 +38,10 @@ public class MCEAddInInstallerTests
 	}
 
 	[Fact]
-	public void InstallWithoutCSharpListingLeavesOtherUnchanged()
+	public void InstallWithoutExtensibilityListingThrowsAndRestoresCSharp()
 	{
-		File.Delete(s_strPathCSharp);
-		new MCEAddInInstaller().Install(new Hashtable());
-		Assert.Equal("b.vsz|2", File.ReadAllText(s_strPathExtensibility));
+		File.Delete(s_strPathExtensibility);
+		Assert.Throws<FileNotFoundException>(() => new MCEAddInInstaller().Install(new Hashtable()));
+		Assert.Equal("a.vsz|1\r\n", File.ReadAllText(s_strPathCSharp));
 	}
 }
