@@ -68,8 +68,7 @@ namespace AddInInstaller
 			// existing listing intact.
 			st.Position = st.Length;
 	
-			string strData = s_strVSWIZ;
-			rgBytes = Encoding.UTF8.GetBytes(strData);
+			rgBytes = Encoding.UTF8.GetBytes(s_strVSWIZ);
 			st.Write(rgBytes, 0, rgBytes.Length);
 
 			st.Close();
